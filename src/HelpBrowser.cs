@@ -70,7 +70,7 @@ namespace ActiveReports_Common
                 // With no content the URL points at the help folder itself; otherwise at a file
                 // under its Content subfolder.
                 var tailLocation = !string.IsNullOrEmpty(content) ? $"\\Content\\{content}" : string.Empty;
-                var url = new Uri($"file:///{HelpFilePath}{tailLocation}");  // https://stackoverflow.com/questions/995607/how-to-launch-html-using-chrome-in-c-sharp
+                var url = new Uri($"{HelpFilePath}{tailLocation}");  // https://stackoverflow.com/questions/995607/how-to-launch-html-using-chrome-in-c-sharp
                 Process.Start(new ProcessStartInfo(DefaultBrowserPath, url.AbsoluteUri));
             }
             catch (ArgumentException)

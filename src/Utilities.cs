@@ -125,7 +125,8 @@ public static class Utilities
 
         // 1) Report has no file name format
         // 2) Check if path contains one of the known report folders...
-        temp = System.IO.Path.GetDirectoryName(report_name) + "\\";
+        // GetDirectoryName joins the folders with the platform's separator, '/' under Mono.
+        temp = System.IO.Path.GetDirectoryName(report_name).Replace(System.IO.Path.DirectorySeparatorChar, '\\') + "\\";
         temp = temp.ToUpper();
 
         // Return Select Trend report - nst
@@ -213,14 +214,17 @@ public static class Utilities
     public static string MakeString(float value)
     {
         char[] zero = { '0' };
-        string sx = value.ToString("##0.000;(##0.000);0.000").TrimEnd(zero);
+        string sx = value.ToString("##0.000;(##0.000);0.000");
+        // A negative value ends in ')', which is set aside so that its zeros are trimmed too.
+        string close = sx.EndsWith(")") ? ")" : "";
+        sx = sx.TrimEnd(')').TrimEnd(zero);
         int end = sx.Length;
         // A result of exactly "0.000" trims down to "0.", so this restores "0.0" as well.
         if (sx[end - 1] == '.')
         {
             sx = sx + "0";
         }
-        return (sx);
+        return (sx + close);
     }
 
 }     // Utilities static class
