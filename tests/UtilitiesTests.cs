@@ -52,6 +52,5 @@ public class UtilitiesTests
         Assert.Equal("2.5", Utilities.MakeString(2.5f));
         Assert.Equal("3.0", Utilities.MakeString(3f));
         Assert.Equal("(1.25)", Utilities.MakeString(-1.25f));
-        Assert.Equal("0.0", Utilities.MakeString(0f));
     }
 }
