@@ -69,7 +69,7 @@ public class RegistryUtilitiesTests
 
         var mill = utilities.GetSamplesDirectory() + @"\MILL";
         Directory.CreateDirectory(mill);
-        File.WriteAllText(Path.Combine(utilities.GetSamplesDirectory(), "MILL", "Bracket.rpx"), "<Report/>");
+        File.WriteAllText(mill + @"\Bracket.rpx", "<Report/>");
         File.WriteAllText(Path.Combine(utilities.GetImgDirectory(), "Logo.bmp"), "BM");
 
         Assert.True(File.Exists(utilities.PleaseFindThisFile(@"C:\old\Samples\Mill\bracket.rpx")));
