@@ -106,9 +106,8 @@ namespace ActiveReports_Common
                         var netAppStaticObject = assembly.GetType(@"Mastercam.NETAppStaticAPI");
                         var staticMastercamRegistry = netAppStaticObject.GetProperty(@"BaseRegKey")?.GetValue(null, null) as string;
 
-                        // Can set the key to null when the type or property is missing, because
-                        // the as-cast gives null instead of throwing.
-                        MastercamRegistryKey = staticMastercamRegistry;
+                        // A missing property gives null, which keeps the default key.
+                        MastercamRegistryKey = staticMastercamRegistry ?? MastercamRegistryKey;
                     }
                 }
             }
@@ -126,7 +125,8 @@ namespace ActiveReports_Common
         /// </summary>
         private static T GetRegistryValue<T>(RegistryHive hive, string subKey, string valueName, T defaultValue)
         {
-            var mastercamRegistryKey = RegistryKey.OpenBaseKey(hive, RegistryView.Default).OpenSubKey(subKey);
+            using var baseKey = RegistryKey.OpenBaseKey(hive, RegistryView.Default);
+            using var mastercamRegistryKey = baseKey.OpenSubKey(subKey);
             if (mastercamRegistryKey == null)
                 throw new InvalidOperationException(subKey + " is missing.");
 

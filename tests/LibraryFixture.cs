@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using Microsoft.Win32;
 using Xunit;
 
@@ -25,6 +27,11 @@ public sealed class LibraryFixture : IDisposable
     /// </summary>
     public string BrowserLog => Path.Combine(Root, "browser.log");
 
+    /// <summary>
+    /// An installed NETAppStaticAPI.dll whose type has no BaseRegKey, so the default key stays.
+    /// </summary>
+    public string StaticApi { get; } = Path.Combine(Path.GetDirectoryName(typeof(MastercamSettings).Assembly.Location), "..", "NETAppStaticAPI.dll");
+
     public LibraryFixture()
     {
         Directory.CreateDirectory(Reports);
@@ -46,6 +53,10 @@ public sealed class LibraryFixture : IDisposable
         File.WriteAllText(browser, $"#!/bin/sh\necho \"$@\" > '{BrowserLog}'\n");
         Process.Start("chmod", $"+x '{browser}'").WaitForExit();
         Environment.SetEnvironmentVariable("BROWSER", browser);
+
+        var api = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("NETAppStaticAPI"), AssemblyBuilderAccess.Save, Path.GetDirectoryName(StaticApi));
+        api.DefineDynamicModule("NETAppStaticAPI", "NETAppStaticAPI.dll").DefineType("Mastercam.NETAppStaticAPI", TypeAttributes.Public).CreateType();
+        api.Save("NETAppStaticAPI.dll");
     }
 
     public void Dispose()
@@ -53,6 +64,7 @@ public sealed class LibraryFixture : IDisposable
         Registry.LocalMachine.DeleteSubKeyTree(Key, false);
         Registry.CurrentUser.DeleteSubKeyTree(Key, false);
         Directory.Delete(Root, true);
+        File.Delete(StaticApi);
     }
 }
 
