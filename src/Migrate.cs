@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text.Json;
 
 namespace ActiveReports_Common
@@ -25,9 +24,9 @@ namespace ActiveReports_Common
             if (File.Exists(filePath))
             {
                 var migrateFileContents = File.ReadAllText(filePath);
-                var migrateJsonTextFile = JsonSerializer.Deserialize<List<MigrationCode>>(migrateFileContents);
+                var migrationCodes = JsonSerializer.Deserialize<List<MigrationCode>>(migrateFileContents);
 
-                foreach (var migrate in migrateJsonTextFile)
+                foreach (var migrate in migrationCodes)
                 {
                     // A duplicate CodeToMatch after trimming makes Add throw and stops the
                     // migration before any file is changed.
@@ -45,9 +44,9 @@ namespace ActiveReports_Common
                 // if any of the line functions has been changed in the document then update the file
                 var updateFileContents = false;
                 var readLines = File.ReadAllLines(filename);
-                var numberOfLinesInes = readLines.Count();
+                var numberOfLines = readLines.Length;
 
-                for (int i = 0; i < numberOfLinesInes; i++)
+                for (int i = 0; i < numberOfLines; i++)
                 {
                     string updatedFunction;
 
@@ -75,14 +74,14 @@ namespace ActiveReports_Common
                 // are written over it.
                 using (var fileSourceStream = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.Read, bufferSize, options))
                 {
-                    var backupCopyfullPath = filename + ".backup";
+                    var backupCopyFullPath = filename + ".backup";
                     // Only one backup is kept, and a later migration overwrites the previous one.
-                    if (File.Exists(backupCopyfullPath))
-                        File.Delete(backupCopyfullPath);
+                    if (File.Exists(backupCopyFullPath))
+                        File.Delete(backupCopyFullPath);
 
-                    using (var fileBkSourceStream = new FileStream(backupCopyfullPath, FileMode.CreateNew, FileAccess.Write, FileShare.None, bufferSize, options))
+                    using (var fileBackupStream = new FileStream(backupCopyFullPath, FileMode.CreateNew, FileAccess.Write, FileShare.None, bufferSize, options))
                     {
-                        fileSourceStream.CopyTo(fileBkSourceStream);
+                        fileSourceStream.CopyTo(fileBackupStream);
                     }
                 }
 
