@@ -26,12 +26,11 @@ namespace ActiveReports_Common
             // CreateSubKey creates the Reports key when it is missing, so even a read leaves the
             // key behind.
             RegistryKey key = Registry.CurrentUser.CreateSubKey(MastercamFolders.MastercamReportRegistryKey);
-            var ReturnValue = value;
             bool ret = true;
 
             try
             {
-                key.SetValue("LastPath", ReturnValue);
+                key.SetValue("LastPath", value);
             }
             catch (Exception) { ret = false; }
             finally { key?.Close(); }
@@ -45,17 +44,17 @@ namespace ActiveReports_Common
         public static bool ValidateRunDialogRegistry(string akey)
         {
             RegistryKey key = Registry.CurrentUser.CreateSubKey(MastercamFolders.MastercamReportRegistryKey);
-            string ReturnValue = null;
+            string returnValue = null;
             bool ret = true;
 
             try
             {
-                ReturnValue = key.GetValue(akey, null)?.ToString();
+                returnValue = key.GetValue(akey, null)?.ToString();
             }
             catch (Exception) { ret = false; }
             finally { key?.Close(); }
 
-            if (ReturnValue == null)
+            if (returnValue == null)
                 ret = false;
 
             return ret;
@@ -243,36 +242,36 @@ namespace ActiveReports_Common
                 // the trailing comments.
                 if (type == 0 || type == 1 || type == -1) // Type_Lathe || Type_Mill || Type_Any
                 {
-                    var moveTo = prefix + "\\NST";
+                    var subFolder = prefix + "\\NST";
 
-                    answer = Utilities.AddPrefixSuffix(filename, moveTo, ".rpx");
+                    answer = Utilities.AddPrefixSuffix(filename, subFolder, ".rpx");
                     if (File.Exists(answer))
                         return answer;
                 }
 
                 if (type == 0 || type == 2 || type == -1) // Type_Lathe || Type_Wire || Type_Any
                 {
-                    var moveTo = prefix + "\\NPL";
+                    var subFolder = prefix + "\\NPL";
 
-                    answer = Utilities.AddPrefixSuffix(filename, moveTo, ".rpx");
+                    answer = Utilities.AddPrefixSuffix(filename, subFolder, ".rpx");
                     if (File.Exists(answer))
                         return answer;
                 }
 
                 if (type == 0 || type == -3 || type == -1) // Type_Lathe || Type_MillOrWire || Type_Any
                 {
-                    var moveTo = prefix + "\\SST";
+                    var subFolder = prefix + "\\SST";
 
-                    answer = Utilities.AddPrefixSuffix(filename, moveTo, ".rpx");
+                    answer = Utilities.AddPrefixSuffix(filename, subFolder, ".rpx");
                     if (File.Exists(answer))
                         return answer;
                 }
 
                 if (type == 0 || type == -1) // Type_Lathe || Type_Any
                 {
-                    var moveTo = prefix + "\\MSC";
+                    var subFolder = prefix + "\\MSC";
 
-                    answer = Utilities.AddPrefixSuffix(filename, moveTo, ".rpx");
+                    answer = Utilities.AddPrefixSuffix(filename, subFolder, ".rpx");
                     if (File.Exists(answer))
                         return answer;
                 }
@@ -311,10 +310,10 @@ namespace ActiveReports_Common
             var searchPattern = $"*{extension}";
             foreach (var file in Directory.GetFiles(innPrefix, searchPattern))
             {
-                var stuff = Path.GetFileName(file);
+                var name = Path.GetFileName(file);
 
-                if (stuff.Length > 0)
-                    if (stuff.ToUpper().CompareTo(fullName) == 0)
+                if (name.Length > 0)
+                    if (name.ToUpper().CompareTo(fullName) == 0)
                         return file;
             }
 
