@@ -18,7 +18,7 @@ namespace ActiveReports_Common
                 {
                     return localeHelpFilePath;
                 }
-                return Path.Combine(MastercamSettings.MastercamInstallationFolder, "help", "en"); ;
+                return Path.Combine(MastercamSettings.MastercamInstallationFolder, "help", "en");
             }
         }
 
