@@ -43,22 +43,22 @@ namespace ActiveReports_Common
             }
         }
 
-        public static string RegisteredCompany => GetRegistryValue<string>(RegistryHive.LocalMachine, $@"{MastercamRegistryKey}", "RegCompany", string.Empty);
+        public static string RegisteredCompany => GetRegistryValue<string>(RegistryHive.LocalMachine, MastercamRegistryKey, "RegCompany", string.Empty);
 
-        public static string RegisteredUser => GetRegistryValue<string>(RegistryHive.LocalMachine, $@"{MastercamRegistryKey}", "RegUser", string.Empty);
+        public static string RegisteredUser => GetRegistryValue<string>(RegistryHive.LocalMachine, MastercamRegistryKey, "RegUser", string.Empty);
 
-        public static string ApplicationLocaleName => GetRegistryValue<string>(RegistryHive.LocalMachine, $@"{MastercamRegistryKey}", "ApplicationLocaleName", "en");
+        public static string ApplicationLocaleName => GetRegistryValue<string>(RegistryHive.LocalMachine, MastercamRegistryKey, "ApplicationLocaleName", "en");
 
         /// <summary>
         /// UserDir and SharedDir come from the current user's hive, while Directory and locale come
         /// from the machine hive; the fallback applies only when the key exists but the value does
         /// not.
         /// </summary>
-        public static string UserFolder => GetRegistryValue<string>(RegistryHive.CurrentUser, $@"{MastercamRegistryKey}", "UserDir", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), $"my {MastercamVersion}"));
+        public static string UserFolder => GetRegistryValue<string>(RegistryHive.CurrentUser, MastercamRegistryKey, "UserDir", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), $"my {MastercamVersion}"));
 
-        public static string SharedFolder => GetRegistryValue<string>(RegistryHive.CurrentUser, $@"{MastercamRegistryKey}", "SharedDir", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), $"shared {MastercamVersion}"));
+        public static string SharedFolder => GetRegistryValue<string>(RegistryHive.CurrentUser, MastercamRegistryKey, "SharedDir", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), $"shared {MastercamVersion}"));
 
-        public static string MastercamInstallationFolder => GetRegistryValue<string>(RegistryHive.LocalMachine, $@"{MastercamRegistryKey}", "Directory", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), MastercamVersion));
+        public static string MastercamInstallationFolder => GetRegistryValue<string>(RegistryHive.LocalMachine, MastercamRegistryKey, "Directory", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), MastercamVersion));
 
         public static string HelpFilePath
         {
@@ -80,9 +80,9 @@ namespace ActiveReports_Common
             {
                 // A user-level units setting overrides the machine one; an empty string counts as
                 // unset, and the final default is I.
-                var units = GetRegistryValue<string>(RegistryHive.CurrentUser, $@"{MastercamRegistryKey}", "Startup-Units", string.Empty);
+                var units = GetRegistryValue<string>(RegistryHive.CurrentUser, MastercamRegistryKey, "Startup-Units", string.Empty);
                 if (string.IsNullOrEmpty(units))
-                    units = GetRegistryValue<string>(RegistryHive.LocalMachine, $@"{MastercamRegistryKey}", "Startup-Units", "I");
+                    units = GetRegistryValue<string>(RegistryHive.LocalMachine, MastercamRegistryKey, "Startup-Units", "I");
                 return units;
             }
         }
@@ -99,12 +99,12 @@ namespace ActiveReports_Common
                 {
                     // Lets us always try calling the NETAppStaticAPI.dll which we plan to deprecated in a later version.
                     // The NETAppStaticAPI.dll that's installed has the latest version of this value and will work.
-                    var nETAppStaticAPIPath = Path.Combine(location, "..", "NETAppStaticAPI.dll");
-                    if (File.Exists(nETAppStaticAPIPath))
+                    var netAppStaticApiPath = Path.Combine(location, "..", "NETAppStaticAPI.dll");
+                    if (File.Exists(netAppStaticApiPath))
                     {
-                        var assembly = Assembly.LoadFrom(nETAppStaticAPIPath);
-                        var netAppStaticObject = assembly.GetType(@"Mastercam.NETAppStaticAPI");
-                        var staticMastercamRegistry = netAppStaticObject.GetProperty(@"BaseRegKey")?.GetValue(null, null) as string;
+                        var assembly = Assembly.LoadFrom(netAppStaticApiPath);
+                        var netAppStaticType = assembly.GetType(@"Mastercam.NETAppStaticAPI");
+                        var staticMastercamRegistry = netAppStaticType.GetProperty(@"BaseRegKey")?.GetValue(null, null) as string;
 
                         // A missing property gives null, which keeps the default key.
                         MastercamRegistryKey = staticMastercamRegistry ?? MastercamRegistryKey;
