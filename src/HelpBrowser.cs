@@ -19,11 +19,11 @@ namespace ActiveReports_Common
         private const string MastercamHtml5HelpFileName = "default.htm";
 
         private static readonly string DefaultBrowserPath;
-        private static readonly string HelpFilePath;
+        private static readonly string HelpFolder;
 
         static HelpBrowser()
         {
-            HelpFilePath = MastercamFolders.HelpFolder;
+            HelpFolder = MastercamFolders.HelpFolder;
 
             // The first query passes no buffer so that pcchOut only receives the needed size; the
             // second query fills a buffer of that size.
@@ -61,7 +61,7 @@ namespace ActiveReports_Common
         public static bool Show(string content)
         {            
             // The help counts as installed only when default.htm is present in the help folder.
-            var helpFilePath = Path.Combine(HelpFilePath, MastercamHtml5HelpFileName);
+            var helpFilePath = Path.Combine(HelpFolder, MastercamHtml5HelpFileName);
             try
             {
                 if (string.IsNullOrEmpty(DefaultBrowserPath) || !File.Exists(helpFilePath))
@@ -70,7 +70,7 @@ namespace ActiveReports_Common
                 // With no content the URL points at the help folder itself; otherwise at a file
                 // under its Content subfolder.
                 var tailLocation = !string.IsNullOrEmpty(content) ? $"\\Content\\{content}" : string.Empty;
-                var url = new Uri($"{HelpFilePath}{tailLocation}");  // https://stackoverflow.com/questions/995607/how-to-launch-html-using-chrome-in-c-sharp
+                var url = new Uri($"{HelpFolder}{tailLocation}");  // https://stackoverflow.com/questions/995607/how-to-launch-html-using-chrome-in-c-sharp
                 Process.Start(new ProcessStartInfo(DefaultBrowserPath, url.AbsoluteUri));
             }
             catch (ArgumentException)
