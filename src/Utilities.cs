@@ -1,5 +1,4 @@
 #nullable enable
-using GrapeCity.ActiveReports;
 using System;
 
 namespace ActiveReports_Common;
@@ -113,7 +112,7 @@ public static class Utilities
     public static int ReportType2(string report_name)
     {
         int aci_report_type;
-        string temp;
+        string report_folder;
 
         // 1) Report has a file name in select report format [s], [p], or [-]
         // 2) Result doesn't matter
@@ -126,21 +125,21 @@ public static class Utilities
         // 1) Report has no file name format
         // 2) Check if path contains one of the known report folders...
         // GetDirectoryName joins the folders with the platform's separator, '/' under Mono.
-        temp = System.IO.Path.GetDirectoryName(report_name).Replace(System.IO.Path.DirectorySeparatorChar, '\\') + "\\";
-        temp = temp.ToUpper();
+        report_folder = System.IO.Path.GetDirectoryName(report_name).Replace(System.IO.Path.DirectorySeparatorChar, '\\') + "\\";
+        report_folder = report_folder.ToUpper();
 
         // Return Select Trend report - nst
-        if (temp.Contains("\\NST\\"))
+        if (report_folder.Contains("\\NST\\"))
         {
             return 11;
         }
         // Return Pass report - npl
-        if (temp.Contains("\\NPL\\"))
+        if (report_folder.Contains("\\NPL\\"))
         {
             return 22;
         }
         // Return Select Trend report - sst
-        if (temp.Contains("\\SST\\"))
+        if (report_folder.Contains("\\SST\\"))
         {
             return 33;
         }
