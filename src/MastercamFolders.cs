@@ -13,10 +13,10 @@ namespace ActiveReports_Common
             // locale, without checking that the English one exists.
             get
             {
-                var localeHelpFilePath = Path.Combine(MastercamSettings.MastercamInstallationFolder, "help", MastercamSettings.ApplicationLocaleName);
-                if (Directory.Exists(localeHelpFilePath))
+                var localeHelpFolder = Path.Combine(MastercamSettings.MastercamInstallationFolder, "help", MastercamSettings.ApplicationLocaleName);
+                if (Directory.Exists(localeHelpFolder))
                 {
-                    return localeHelpFilePath;
+                    return localeHelpFolder;
                 }
                 return Path.Combine(MastercamSettings.MastercamInstallationFolder, "help", "en");
             }
